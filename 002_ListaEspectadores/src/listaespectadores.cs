@@ -12,7 +12,7 @@ namespace ListaEspectadores
     {
         private void Awake()
         {
-            new Harmony("pellatro.listaespectadores").PatchAll(typeof(Distribucion));
+            new Harmony("pellatro.listaespectadores").CreateClassProcessor(typeof(Distribucion)).Patch();
         }
     }
 
