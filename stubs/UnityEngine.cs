@@ -41,7 +41,7 @@ namespace UnityEngine
     {
         public GameObject()
         {
-            transform = AddComponent<Transform>();
+            AddComponent<Transform>();
         }
 
         public bool activeSelf { get; private set; } = true;
