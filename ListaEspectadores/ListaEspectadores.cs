@@ -33,7 +33,7 @@ namespace ListaEspectadores
         private static void Postfix(Dictionary<Animator, PlayerControllerB> ___spectatingPlayerBoxes)
         {
             // Counts active boxes only.
-            var columna = 0;
+            var indice = 0;
             foreach (var animator in ___spectatingPlayerBoxes.Keys)
             {
                 // Destroyed or hidden boxes take no slot, so active boxes stay packed without
@@ -43,10 +43,10 @@ namespace ListaEspectadores
                 var rt = (RectTransform)animator.transform;
                 // Active box index 5 lands in column 1, row 1: x = -64 + 230 = 166, y = -70.
                 var destino = new Vector2(
-                    OrigenX + columna / FilasPorColumna * AnchoColumna,
-                    -(columna % FilasPorColumna) * AltoFila);
+                    OrigenX + indice / FilasPorColumna * AnchoColumna,
+                    -(indice % FilasPorColumna) * AltoFila);
                 if (rt.anchoredPosition != destino) rt.anchoredPosition = destino;
-                columna++;
+                indice++;
             }
         }
     }
