@@ -28,7 +28,7 @@ namespace BalanceWesley
         internal static readonly HashSet<SelectableLevel> Lunas = new HashSet<SelectableLevel>();
         internal static readonly HashSet<Item> Grabaciones = new HashSet<Item>();
 
-        private static readonly HashSet<string> Opcionales = new HashSet<string>(StringComparer.Ordinal)
+        private static readonly HashSet<string> NombresDeGrabaciones = new HashSet<string>(StringComparer.Ordinal)
         {
             "AcidirTapeExtendedItem", "AtlanticaTapeExtendedItem", "EternTapeExtendedItem",
             "FilitriosTapeExtendedItem", "GloomTapeExtendedItem", "GratarTapeExtendedItem",
@@ -75,7 +75,7 @@ namespace BalanceWesley
 
             foreach (ExtendedItem extended in PatchedContent.ExtendedItems)
             {
-                if (!Opcionales.Contains(extended.name) || extended.ExtendedMod == null || extended.AuthorName != "MagicWesley")
+                if (!NombresDeGrabaciones.Contains(extended.name) || extended.ExtendedMod == null || extended.AuthorName != "MagicWesley")
                 {
                     continue;
                 }
@@ -114,7 +114,7 @@ namespace BalanceWesley
             int sorteo = codigo.FindIndex(i => i.Calls(sortear));
             // FindLastIndex with a start index searches backward, so this finds the last ToArray
             // before the roll.
-            int alcance = sorteo < 0 ? -1 : codigo.FindLastIndex(sorteo, i => i.Calls(tabla));
+            int creacionPesos = sorteo < 0 ? -1 : codigo.FindLastIndex(sorteo, i => i.Calls(tabla));
 
             FieldInfo multiplicador = AccessTools.Field(typeof(RoundManager), nameof(RoundManager.scrapAmountMultiplier));
             int escalado = codigo.FindIndex(i => i.LoadsField(multiplicador, false));
@@ -122,12 +122,12 @@ namespace BalanceWesley
             // Local 1 must be the scrap count scaled by scrapAmountMultiplier and stored before
             // the array is built. If the IL does not match, throw so patching fails instead of
             // injecting into an unknown layout.
-            if (alcance < 0 || escalado < 0 || escalado + 3 >= alcance || codigo[escalado + 3].opcode != OpCodes.Stloc_1)
+            if (creacionPesos < 0 || escalado < 0 || escalado + 3 >= creacionPesos || codigo[escalado + 3].opcode != OpCodes.Stloc_1)
             {
                 throw new InvalidOperationException("No se reconoce el sorteo de chatarra de Lethal Company v81.");
             }
 
-            codigo.InsertRange(alcance + 1, new CodeInstruction[]
+            codigo.InsertRange(creacionPesos + 1, new CodeInstruction[]
             {
                 new CodeInstruction(OpCodes.Ldarg_0),
                 new CodeInstruction(OpCodes.Ldloc_1),
