@@ -1,5 +1,3 @@
-#pragma warning disable 0649
-
 using System;
 using System.Collections.Generic;
 using System.Reflection;
